@@ -442,9 +442,9 @@ public class TileController : ModTool.Interface.ModBehaviour
         else
         if (v[1] > v[0] && v[1] > v[2])
         {
-            v[2] = 1f;
+            v[1] = 1f;
             v[0] *= 0.9f;
-            v[1] *= 0.9f;
+            v[2] *= 0.9f;
         }
         else
         {
