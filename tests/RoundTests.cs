@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,6 +9,14 @@ using Xunit;
 
 public class RoundTests
 {
+    public static Arena StartedRound()
+    {
+        Arena arena = new Arena(3);
+        arena.Start();
+        Assert.True(arena.RunUntil(() => arena.status.text == "Tiles left:", 4f));
+        return arena;
+    }
+
     [Fact]
     public void RoundIsPlayedThrough()
     {
@@ -41,5 +50,44 @@ public class RoundTests
         {
             return arena.tiles[tile].transform.position.y;
         }
+    }
+
+    [Fact]
+    public void IdleRoundDropsARandomTile()
+    {
+        Arena arena = StartedRound();
+        arena.Step(1);
+        Assert.True(arena.RunUntil(() => arena.counter.text == "2/3", 4f));
+        arena.RunUntil(() => false, arena.controller.lastTileDownMax - 0.1f);
+        Assert.DoesNotContain(arena.tiles, tile => tile.IsDropping());
+        Assert.True(arena.RunUntil(() => arena.status.text == "Reset in:", 4f));
+    }
+
+    [Fact]
+    public void MissingTargetIsLoggedAndTheRoundStillStarts()
+    {
+        Arena arena = new Arena(3);
+        arena.controller.target = null;
+        TextWriter console = Console.Error;
+        StringWriter errors = new StringWriter();
+        Console.SetError(errors);
+        arena.Start();
+        Console.SetError(console);
+        Assert.Contains("Missing target!", errors.ToString());
+        Assert.True(arena.RunUntil(() => arena.status.text == "Tiles left:", 4f));
+    }
+
+    [Fact]
+    public void DropColorIsOnePerCollider()
+    {
+        TileController controller = new Arena(3).controller;
+        Assert.Equal(controller.baseDropColor, controller.GetDropColor(null));
+
+        Collider[] players = Enumerable.Range(0, 300).Select(i => new GameObject("Player " + i).AddComponent<Collider>()).ToArray();
+        Color[] colors = players.Select(controller.GetDropColor).ToArray();
+        Assert.Equal(colors[0], controller.GetDropColor(players[0]));
+        Assert.Contains(colors, color => color.r == 1f);
+        Assert.Contains(colors, color => color.g == 1f);
+        Assert.Contains(colors, color => color.b == 1f);
     }
 }
