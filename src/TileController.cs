@@ -244,12 +244,12 @@ public class TileController : ModTool.Interface.ModBehaviour
         int rand = Random.Range(0, tilesUp.Count);
 
         TileDrop tile = null;
-        int tmp = 0;
+        int index = 0;
         foreach (TileDrop _tile in tilesUp)
         {
-            if (tmp != rand)
+            if (index != rand)
             {
-                tmp++;
+                index++;
                 continue;
             }
 

@@ -243,14 +243,14 @@ public class TileDrop : ModTool.Interface.ModBehaviour
             return;
         }
 
-        Renderer tmp = GetComponent<Renderer>();
+        Renderer renderer = GetComponent<Renderer>();
 
-        if (!tmp)
+        if (!renderer)
         {
             return;
         }
 
-        tmp.material.color = col;
+        renderer.material.color = col;
     }
 
     public void ResetProperties()
