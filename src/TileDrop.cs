@@ -109,8 +109,7 @@ public class TileDrop : ModTool.Interface.ModBehaviour
 
     private float GetRandomInRange(Vector2 range)
     {
-        float ret = Random.Range(range.x, range.y);
-        return ret;
+        return Random.Range(range.x, range.y);
     }
 
     void OnTriggerEnter(Collider other)
